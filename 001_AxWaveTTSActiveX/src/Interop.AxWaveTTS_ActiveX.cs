@@ -16,7 +16,7 @@ namespace AxWaveTTS_ActiveX
     public class AxcWaveTTS : AxHost
     {
         
-        private WaveTTS_ActiveX._cWaveTTS ocx;
+        private WaveTTS_ActiveX.cWaveTTS___v0 ocx;
 
         private AxcWaveTTSEventMulticaster eventMulticaster;
 
@@ -280,7 +280,7 @@ namespace AxWaveTTS_ActiveX
             // makes method null. Exceptions from inside the call arrive wrapped in
             // TargetInvocationException.
             object[] args = new object[1] { "" };
-            System.Type type = typeof(WaveTTS_ActiveX._cWaveTTS);
+            System.Type type = typeof(WaveTTS_ActiveX.cWaveTTS___v0);
             System.Reflection.MethodInfo method = type.GetMethod("Init");
             // The unboxing cast requires the call to return an int; any other boxed type throws
             // InvalidCastException.
@@ -371,7 +371,7 @@ namespace AxWaveTTS_ActiveX
             // Passes true for the ref argument. Any value the control writes back lands in args
             // and is discarded.
             object[] args = new object[1] { true };
-            System.Type type = typeof(WaveTTS_ActiveX._cWaveTTS);
+            System.Type type = typeof(WaveTTS_ActiveX.cWaveTTS___v0);
             System.Reflection.MethodInfo method = type.GetMethod("SpeakPause");
             int result = ((int)(method.Invoke(this.ocx, args)));
             return result;
@@ -403,7 +403,7 @@ namespace AxWaveTTS_ActiveX
             sText,
             sFileName,
             false};
-            System.Type type = typeof(WaveTTS_ActiveX._cWaveTTS);
+            System.Type type = typeof(WaveTTS_ActiveX.cWaveTTS___v0);
             System.Reflection.MethodInfo method = type.GetMethod("SpeakToWaveFile");
             int result = ((int)(method.Invoke(this.ocx, args)));
             return result;
@@ -505,7 +505,7 @@ namespace AxWaveTTS_ActiveX
                 // This is the only place ocx is assigned. If GetOcx fails, the exception is
                 // swallowed and ocx stays null, so every property and method below throws
                 // InvalidActiveXStateException instead of a NullReferenceException.
-                this.ocx = ((WaveTTS_ActiveX._cWaveTTS)(this.GetOcx()));
+                this.ocx = ((WaveTTS_ActiveX.cWaveTTS___v0)(this.GetOcx()));
             }
             catch (System.Exception)
             {

@@ -180,6 +180,11 @@ namespace WaveTTS_ActiveX
         public virtual extern int SpeakPause([In, Out, Optional, DefaultParameterValue(true)] ref bool bVal);
         [DispId(0x60030034), MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern int SpeakToWaveFile([In, MarshalAs(UnmanagedType.BStr)] string sText, [In, MarshalAs(UnmanagedType.BStr)] string sFileName, [Optional, Out, In] ref bool bDoEvents);
+        public virtual extern event __cWaveTTS_ErrorEventHandler Error;
+        public virtual extern event __cWaveTTS_DoneEventHandler Done;
+        public virtual extern event __cWaveTTS_StartEventHandler Start;
+        public virtual extern event __cWaveTTS_WordEventHandler Word;
+        public virtual extern event __cWaveTTS_FormatsEventHandler Formats;
     }
 
     [ComVisible(false)]
