@@ -218,7 +218,7 @@ namespace WaveTTS.Tests
             return tts;
         }
 
-        private static AxcWaveTTS Ready(Form form, List<int> errors)
+        internal static AxcWaveTTS Ready(Form form, List<int> errors)
         {
             var tts = Shown(form, errors);
             Assert.Equal(0, tts.Init());

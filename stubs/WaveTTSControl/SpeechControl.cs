@@ -1,7 +1,8 @@
 // Stand-in, off Windows only, for the speech control itself, its speech engine and its sound
 // device: espeak-ng speaks, sox converts wave formats, and the one sound output discards the
 // sound, as there is no sound device here. Its events go to every sink advised on its one
-// connection point, for __cWaveTTS.
+// connection point, for __cWaveTTS; it also serves __cWaveTTS_Event, which the runtime serves for a
+// COM object on .NET but Mono does not.
 namespace WaveTTS_ActiveX
 {
     using System;
@@ -9,6 +10,7 @@ namespace WaveTTS_ActiveX
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
+    using System.Reflection;
     using System.Runtime.InteropServices;
     using System.Runtime.InteropServices.ComTypes;
     using System.Text.RegularExpressions;
@@ -16,7 +18,7 @@ namespace WaveTTS_ActiveX
     using VBA;
 
     [Guid("DD601830-73C2-47DD-811D-7BC62F9A4F7F")]
-    public class SpeechControl : cWaveTTS___v0, IConnectionPointContainer, IConnectionPoint, IDisposable
+    public class SpeechControl : cWaveTTS___v0, __cWaveTTS_Event, IConnectionPointContainer, IConnectionPoint, IDisposable
     {
         private const int NotInitialised = 1;
 
@@ -61,6 +63,38 @@ namespace WaveTTS_ActiveX
         private bool speaking;
 
         private Thread worker;
+
+        private __cWaveTTS_Event provider;
+
+        event __cWaveTTS_ErrorEventHandler __cWaveTTS_Event.Error
+        {
+            add => this.Provider().Error += value;
+            remove => this.Provider().Error -= value;
+        }
+
+        event __cWaveTTS_DoneEventHandler __cWaveTTS_Event.Done
+        {
+            add => this.Provider().Done += value;
+            remove => this.Provider().Done -= value;
+        }
+
+        event __cWaveTTS_StartEventHandler __cWaveTTS_Event.Start
+        {
+            add => this.Provider().Start += value;
+            remove => this.Provider().Start -= value;
+        }
+
+        event __cWaveTTS_WordEventHandler __cWaveTTS_Event.Word
+        {
+            add => this.Provider().Word += value;
+            remove => this.Provider().Word -= value;
+        }
+
+        event __cWaveTTS_FormatsEventHandler __cWaveTTS_Event.Formats
+        {
+            add => this.Provider().Formats += value;
+            remove => this.Provider().Formats -= value;
+        }
 
         public int Voice_Rate
         {
@@ -270,7 +304,14 @@ namespace WaveTTS_ActiveX
             return result;
         }
 
-        public void Dispose() => this.DeInit();
+        /// <summary>
+        /// Released as the runtime releases a COM object: the event provider goes with it.
+        /// </summary>
+        public void Dispose()
+        {
+            this.DeInit();
+            (this.provider as IDisposable)?.Dispose();
+        }
 
         public void FindConnectionPoint(ref Guid riid, out IConnectionPoint ppCP)
         {
@@ -365,6 +406,18 @@ namespace WaveTTS_ActiveX
             }
             this.Raise(sink => sink.Done());
             return result;
+        }
+
+        // The one provider, named by the event interface's ComEventInterface attribute, with this
+        // control as its source.
+        private __cWaveTTS_Event Provider()
+        {
+            if (this.provider == null)
+            {
+                var attribute = (ComEventInterfaceAttribute) typeof(__cWaveTTS_Event).GetCustomAttributes(typeof(ComEventInterfaceAttribute), false)[0];
+                this.provider = (__cWaveTTS_Event) Activator.CreateInstance(attribute.EventProvider, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { this }, null);
+            }
+            return this.provider;
         }
 
         private string Options()
