@@ -1,3 +1,7 @@
+// Each test drives its own form, and Mono's Windows Forms is not made to be driven from two threads
+// at once, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WaveTTS.Tests
 {
     using System;
