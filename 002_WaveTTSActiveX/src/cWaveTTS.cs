@@ -107,10 +107,10 @@ namespace WaveTTS_ActiveX
     }
 
     /// <summary>
-    /// Shares its GUID with cWaveTTSClass, and CoClass lets "new cWaveTTS()" create that class;
-    /// changing either GUID breaks activation.
+    /// Shares its GUID with _cWaveTTS, the default interface the component is queried for, and
+    /// CoClass lets "new cWaveTTS()" create cWaveTTSClass; changing either GUID breaks activation.
     /// </summary>
-    [ComImport, Guid("DD601830-73C2-47DD-811D-7BC62F9A4F7F"), CoClass(typeof(cWaveTTSClass))]
+    [ComImport, Guid("993BE092-5B42-43C6-8A64-064B5298DF5E"), CoClass(typeof(cWaveTTSClass))]
     public interface cWaveTTS : _cWaveTTS
     {
     }
