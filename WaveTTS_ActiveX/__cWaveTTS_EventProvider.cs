@@ -48,14 +48,14 @@ namespace WaveTTS_ActiveX
                     {
                         this.Init();
                     }
-                    var o = new __cWaveTTS_SinkHelper();
+                    var helper = new __cWaveTTS_SinkHelper();
                     // Each subscriber gets its own sink with its own Advise call. The cookie
                     // returned here is the only handle Unadvise accepts, so it must stay with the
                     // helper until removal.
-                    this.m_ConnectionPoint.Advise(o, out var cookie);
-                    o.m_dwCookie = cookie;
-                    o.m_ErrorDelegate = value;
-                    this.m_aEventSinkHelpers.Add(o);
+                    this.m_ConnectionPoint.Advise(helper, out var cookie);
+                    helper.m_dwCookie = cookie;
+                    helper.m_ErrorDelegate = value;
+                    this.m_aEventSinkHelpers.Add(helper);
                 }
                 finally
                 {
@@ -134,11 +134,11 @@ namespace WaveTTS_ActiveX
                     {
                         this.Init();
                     }
-                    var o = new __cWaveTTS_SinkHelper();
-                    this.m_ConnectionPoint.Advise(o, out var cookie);
-                    o.m_dwCookie = cookie;
-                    o.m_DoneDelegate = value;
-                    this.m_aEventSinkHelpers.Add(o);
+                    var helper = new __cWaveTTS_SinkHelper();
+                    this.m_ConnectionPoint.Advise(helper, out var cookie);
+                    helper.m_dwCookie = cookie;
+                    helper.m_DoneDelegate = value;
+                    this.m_aEventSinkHelpers.Add(helper);
                 }
                 finally
                 {
@@ -202,11 +202,11 @@ namespace WaveTTS_ActiveX
                     {
                         this.Init();
                     }
-                    var o = new __cWaveTTS_SinkHelper();
-                    this.m_ConnectionPoint.Advise(o, out var cookie);
-                    o.m_dwCookie = cookie;
-                    o.m_StartDelegate = value;
-                    this.m_aEventSinkHelpers.Add(o);
+                    var helper = new __cWaveTTS_SinkHelper();
+                    this.m_ConnectionPoint.Advise(helper, out var cookie);
+                    helper.m_dwCookie = cookie;
+                    helper.m_StartDelegate = value;
+                    this.m_aEventSinkHelpers.Add(helper);
                 }
                 finally
                 {
@@ -270,11 +270,11 @@ namespace WaveTTS_ActiveX
                     {
                         this.Init();
                     }
-                    var o = new __cWaveTTS_SinkHelper();
-                    this.m_ConnectionPoint.Advise(o, out var cookie);
-                    o.m_dwCookie = cookie;
-                    o.m_WordDelegate = value;
-                    this.m_aEventSinkHelpers.Add(o);
+                    var helper = new __cWaveTTS_SinkHelper();
+                    this.m_ConnectionPoint.Advise(helper, out var cookie);
+                    helper.m_dwCookie = cookie;
+                    helper.m_WordDelegate = value;
+                    this.m_aEventSinkHelpers.Add(helper);
                 }
                 finally
                 {
@@ -338,11 +338,11 @@ namespace WaveTTS_ActiveX
                     {
                         this.Init();
                     }
-                    var o = new __cWaveTTS_SinkHelper();
-                    this.m_ConnectionPoint.Advise(o, out var cookie);
-                    o.m_dwCookie = cookie;
-                    o.m_FormatsDelegate = value;
-                    this.m_aEventSinkHelpers.Add(o);
+                    var helper = new __cWaveTTS_SinkHelper();
+                    this.m_ConnectionPoint.Advise(helper, out var cookie);
+                    helper.m_dwCookie = cookie;
+                    helper.m_FormatsDelegate = value;
+                    this.m_aEventSinkHelpers.Add(helper);
                 }
                 finally
                 {

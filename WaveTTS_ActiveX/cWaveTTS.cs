@@ -230,11 +230,11 @@ namespace WaveTTS_ActiveX
         /// Arguments are by ref, so a handler may change the error number or description and the
         /// component sees the change after the call.
         /// </summary>
-        public void Error([In, Out] ref int a, [In, Out] ref string b)
+        public void Error([In, Out] ref int lErrNum, [In, Out] ref string sErrDescription)
         {
             if (this.m_ErrorDelegate != null)
             {
-                this.m_ErrorDelegate.Invoke(ref a, ref b);
+                this.m_ErrorDelegate.Invoke(ref lErrNum, ref sErrDescription);
             }
         }
 
@@ -258,19 +258,19 @@ namespace WaveTTS_ActiveX
         /// Position and Length are passed by ref, so a handler can change what the component sees
         /// after the event.
         /// </summary>
-        public void Word([In, Out] ref int a, [In, Out] ref int b)
+        public void Word([In, Out] ref int Position, [In, Out] ref int Length)
         {
             if (this.m_WordDelegate != null)
             {
-                this.m_WordDelegate.Invoke(ref a, ref b);
+                this.m_WordDelegate.Invoke(ref Position, ref Length);
             }
         }
 
-        public void Formats([In, Out, MarshalAs(UnmanagedType.BStr)] ref string a, [In, Out] ref int b)
+        public void Formats([In, Out, MarshalAs(UnmanagedType.BStr)] ref string sFormatName, [In, Out] ref int sFormatValue)
         {
             if (this.m_FormatsDelegate != null)
             {
-                this.m_FormatsDelegate.Invoke(ref a, ref b);
+                this.m_FormatsDelegate.Invoke(ref sFormatName, ref sFormatValue);
             }
         }
     }
