@@ -6,7 +6,7 @@ namespace WaveTTS_ActiveX
     /// Events of the __cWaveTTS source. ComEventInterface names the provider that turns each add
     /// and remove into an Advise or Unadvise on the object's connection point.
     /// </summary>
-    [ComEventInterface(typeof(__cWaveTTS), typeof(__cWaveTTS_EventProvider)), TypeLibType((short) 16), ComVisible(false)]
+    [ComEventInterface(typeof(__cWaveTTS), typeof(__cWaveTTS_EventProvider)), TypeLibType(TypeLibTypeFlags.FHidden), ComVisible(false)]
     public interface __cWaveTTS_Event
     {
         event __cWaveTTS_ErrorEventHandler Error;

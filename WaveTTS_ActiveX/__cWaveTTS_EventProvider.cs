@@ -21,9 +21,8 @@ namespace WaveTTS_ActiveX
         private void Init()
         {
             IConnectionPoint tmp;
-            // IID of the outgoing event interface whose connection point is looked up; the bytes
-            // follow Guid's byte-array layout.
-            var iid = new Guid(new byte[] { 9, 0xa8, 0xe5, 0xe1, 0x18, 0xa9, 0x4b, 70, 0xa7, 0x22, 0x57, 0x84, 0xf9, 0x37, 80, 0xec });
+            // IID of the outgoing event interface whose connection point is looked up.
+            var iid = typeof(__cWaveTTS).GUID;
             // This throws if the source has no connection point for this IID, and the exception
             // leaves the calling add accessor with nothing subscribed.
             this.m_ConnectionPointContainer.FindConnectionPoint(ref iid, out tmp);

@@ -10,7 +10,7 @@ namespace WaveTTS_ActiveX
     /// binding, so every DispId here must stay identical to the one on cWaveTTSClass or the call
     /// reaches a different member.
     /// </summary>
-    [ComImport, Guid("993BE092-5B42-43C6-8A64-064B5298DF5E"), TypeLibType((short) 0x10d0)]
+    [ComImport, Guid("993BE092-5B42-43C6-8A64-064B5298DF5E"), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface _cWaveTTS
     {
         [DispId(0x6003002b), MethodImpl(MethodImplOptions.InternalCall)]
@@ -116,10 +116,10 @@ namespace WaveTTS_ActiveX
     }
 
     /// <summary>
-    /// Pure dispinterface (InterfaceType 2) used only as the event source; the component raises
+    /// Pure dispinterface used only as the event source; the component raises
     /// events by DispId 1 to 5, so those numbers must not change.
     /// </summary>
-    [ComImport, Guid("E1E5A809-A918-464B-A722-5784F93750EC"), TypeLibType((short) 0x1090), InterfaceType((short) 2)]
+    [ComImport, Guid("E1E5A809-A918-464B-A722-5784F93750EC"), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface __cWaveTTS
     {
         /// <summary>
@@ -147,7 +147,7 @@ namespace WaveTTS_ActiveX
     /// interface by its full type name; renaming the namespace or interface without updating this
     /// string breaks event hookup.
     /// </summary>
-    [ComImport, ClassInterface(ClassInterfaceType.None), TypeLibType((short) 0x20), ComSourceInterfaces("WaveTTS_ActiveX.__cWaveTTS\0\0"), Guid("DD601830-73C2-47DD-811D-7BC62F9A4F7F")]
+    [ComImport, ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FControl), ComSourceInterfaces("WaveTTS_ActiveX.__cWaveTTS\0\0"), Guid("DD601830-73C2-47DD-811D-7BC62F9A4F7F")]
     public class cWaveTTSClass : _cWaveTTS, cWaveTTS, __cWaveTTS_Event
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(0x6003002b)]

@@ -6,10 +6,10 @@ namespace WaveTTS_ActiveX
     using VBA;
 
     /// <summary>
-    /// TypeLibType 16 marks the interface hidden in the type library. Callers reach the component
+    /// FHidden marks the interface hidden in the type library. Callers reach the component
     /// through a coclass or wrapper, not this name directly.
     /// </summary>
-    [TypeLibType((short) 16)]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [Guid("5ADDD935-02D8-47DB-976B-CA2083D56026")]
     [ComImport]
     public interface cWaveTTS___v0
@@ -52,7 +52,7 @@ namespace WaveTTS_ActiveX
         int Voice_Index { [MethodImpl(MethodImplOptions.InternalCall), DispId(0x68030027)] [param: In] set; }
 
         [DispId(0x68030026)]
-        WaveTTS_ActiveX.VoiceFormats Voice_Format { [MethodImpl(MethodImplOptions.InternalCall)] [param: In] [DispId(0x68030026)] set; }
+        VoiceFormats Voice_Format { [MethodImpl(MethodImplOptions.InternalCall)] [param: In] [DispId(0x68030026)] set; }
 
         [DispId(0x68030025)]
         int Voice_Output { [MethodImpl(MethodImplOptions.InternalCall)] [param: In] [DispId(0x68030025)] set; }
