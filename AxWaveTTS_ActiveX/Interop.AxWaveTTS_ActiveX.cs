@@ -284,8 +284,7 @@ namespace AxWaveTTS_ActiveX
             System.Reflection.MethodInfo method = type.GetMethod("Init");
             // The unboxing cast requires the call to return an int; any other boxed type throws
             // InvalidCastException.
-            int result = ((int)(method.Invoke(this.ocx, args)));
-            return result;
+            return (int)method.Invoke(this.ocx, args);
         }
 
         public virtual int Init(string sKey)
@@ -294,8 +293,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("Init", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.Init(sKey);
-            return result;
+            return this.ocx.Init(sKey);
         }
         
         public virtual int DeInit()
@@ -304,8 +302,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("DeInit", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.DeInit();
-            return result;
+            return this.ocx.DeInit();
         }
         
         public virtual VBA.Collection GetVoices()
@@ -314,8 +311,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("GetVoices", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            VBA.Collection result = this.ocx.GetVoices();
-            return result;
+            return this.ocx.GetVoices();
         }
         
         /// <summary>
@@ -328,8 +324,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("GetFormats", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.GetFormats();
-            return result;
+            return this.ocx.GetFormats();
         }
         
         public virtual VBA.Collection GetOutputs()
@@ -338,8 +333,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("GetOutputs", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            VBA.Collection result = this.ocx.GetOutputs();
-            return result;
+            return this.ocx.GetOutputs();
         }
         
         public virtual int Speak(string sText)
@@ -348,8 +342,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("Speak", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.Speak(sText);
-            return result;
+            return this.ocx.Speak(sText);
         }
         
         public virtual int SpeakStop()
@@ -358,8 +351,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("SpeakStop", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.SpeakStop();
-            return result;
+            return this.ocx.SpeakStop();
         }
         
         public virtual int SpeakPause()
@@ -373,8 +365,7 @@ namespace AxWaveTTS_ActiveX
             object[] args = new object[1] { true };
             System.Type type = typeof(WaveTTS_ActiveX.cWaveTTS___v0);
             System.Reflection.MethodInfo method = type.GetMethod("SpeakPause");
-            int result = ((int)(method.Invoke(this.ocx, args)));
-            return result;
+            return (int)method.Invoke(this.ocx, args);
         }
 
         /// <summary>
@@ -387,8 +378,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("SpeakPause", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.SpeakPause(ref bVal);
-            return result;
+            return this.ocx.SpeakPause(ref bVal);
         }
 
         public virtual int SpeakToWaveFile(string sText, string sFileName)
@@ -405,8 +395,7 @@ namespace AxWaveTTS_ActiveX
             false};
             System.Type type = typeof(WaveTTS_ActiveX.cWaveTTS___v0);
             System.Reflection.MethodInfo method = type.GetMethod("SpeakToWaveFile");
-            int result = ((int)(method.Invoke(this.ocx, args)));
-            return result;
+            return (int)method.Invoke(this.ocx, args);
         }
 
         /// <summary>
@@ -419,8 +408,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("SpeakToWaveFile", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.SpeakToWaveFile(sText, sFileName, ref bDoEvents);
-            return result;
+            return this.ocx.SpeakToWaveFile(sText, sFileName, ref bDoEvents);
         }
         
         /// <summary>
@@ -433,8 +421,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("GetVoiceXVal", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = this.ocx.GetVoiceXVal(lIndex);
-            return result;
+            return this.ocx.GetVoiceXVal(lIndex);
         }
         
         public virtual int GetVoicesX()
@@ -443,8 +430,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("GetVoicesX", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.GetVoicesX();
-            return result;
+            return this.ocx.GetVoicesX();
         }
         
         /// <summary>
@@ -456,8 +442,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("GetOutputXVal", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = this.ocx.GetOutputXVal(lIndex);
-            return result;
+            return this.ocx.GetOutputXVal(lIndex);
         }
         
         public virtual int GetOutputsX()
@@ -466,8 +451,7 @@ namespace AxWaveTTS_ActiveX
             {
                 throw new AxHost.InvalidActiveXStateException("GetOutputsX", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = this.ocx.GetOutputsX();
-            return result;
+            return this.ocx.GetOutputsX();
         }
         
         protected override void CreateSink()
@@ -635,14 +619,12 @@ namespace AxWaveTTS_ActiveX
         
         public virtual void Done()
         {
-            System.EventArgs e = new System.EventArgs();
-            this.parent.RaiseOnDone(this.parent, e);
+            this.parent.RaiseOnDone(this.parent, new System.EventArgs());
         }
 
         public virtual void Start()
         {
-            System.EventArgs e = new System.EventArgs();
-            this.parent.RaiseOnStart(this.parent, e);
+            this.parent.RaiseOnStart(this.parent, new System.EventArgs());
         }
         
         /// <summary>

@@ -20,13 +20,11 @@ namespace WaveTTS_ActiveX
 
         private void Init()
         {
-            IConnectionPoint tmp;
             // IID of the outgoing event interface whose connection point is looked up.
             var iid = typeof(__cWaveTTS).GUID;
             // This throws if the source has no connection point for this IID, and the exception
             // leaves the calling add accessor with nothing subscribed.
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref iid, out tmp);
-            this.m_ConnectionPoint = (IConnectionPoint) tmp;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref iid, out this.m_ConnectionPoint);
             // A fresh list is made on each Init because the last remove sets it to null.
             this.m_aEventSinkHelpers = new ArrayList();
         }
