@@ -3,7 +3,6 @@ namespace AxWaveTTS_ActiveX
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
-    using Accessibility;
     using System.Runtime.InteropServices;
     
     
